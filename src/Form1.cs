@@ -1063,6 +1063,28 @@ namespace Visual_Interpruter
 			// not update the list item; the refresh loop in step or run does that.
 			data[op2+(int) data[op3]] = data[op1];
 		}
+
+		/// <summary>
+		/// The "+7" loop adds 1 to data[op1], then goes to line op3 while it is still less than
+		/// data[op2].
+		/// </summary>
+		private void p7(int op1, int op2, int op3)
+		{
+			data[op1] = data[op1]+1;
+			lvData.Items[op1].SubItems[1].Text = data[op1].ToString();
+			rtbOutput.AppendText("\nAdd 1 to data in location "+op1+" and if it is less than data in location "+op2+" then goto Program Line "+op3+"\n");
+			if (data[op1] < data[op2])
+			{
+				pc = op3;
+				rtbOutput.AppendText("   Value was less than, goto Program Line "+op3+"\n");
+			}
+			else
+			{
+				rtbOutput.AppendText("   Value was not less than, go on with the program \n");
+				pc = pc + 1;
+			}
+		}
+
 		private void n7(int op1, int op2, int op3)
 		{
 			rtbOutput.AppendText("\n-7 command does not exist\n");
