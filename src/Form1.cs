@@ -496,6 +496,9 @@ namespace Visual_Interpruter
 				lvInput.Items.Clear();
 				rtbOutput.Clear();
 				menuSave.Enabled = false;
+				menuRun.Enabled = false;
+				menuStep.Enabled = false;
+				menuReset.Enabled = false;
 				saved = true;
 
 				MessageBox.Show("The Program File format is incorrect!", "Program File Error", MessageBoxButtons.OK);

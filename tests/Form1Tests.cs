@@ -130,12 +130,14 @@ namespace Visual_Interpruter.Tests
 		[Fact]
 		public void OpenOfABadFileSaysSoAndClearsTheLists()
 		{
+			Open(Sum);
+			Click(InterpreterMenu(1));
 			string path = NewPath();
 			File.WriteAllText(path, "1\n+999999999\n+1001\n+9000000000\n+999999999\n");
-			Assert.Equal(new[] { "Open", "Program File Error" }, Click(FileMenu(0), path, "OK"));
+			Assert.Equal(new[] { "Exit", "Open", "Program File Error" }, Click(FileMenu(0), "Yes", path, "OK"));
 			Assert.Equal(0, List("lvData").Items.Count + List("lvProgram").Items.Count + List("lvInput").Items.Count);
 			Assert.Equal("", Output);
-			Assert.False(FileMenu(1).Enabled || InterpreterMenu(0).Enabled || InterpreterMenu(1).Enabled);
+			Assert.False(FileMenu(1).Enabled || InterpreterMenu(0).Enabled || InterpreterMenu(1).Enabled || InterpreterMenu(2).Enabled);
 		}
 
 		[Fact]
