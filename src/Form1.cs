@@ -384,7 +384,7 @@ namespace Visual_Interpruter
 			{
 				string str;
 				string blanks;
-				TextReader infile = new StreamReader(inFile);
+				TextReader reader = new StreamReader(inFile);
 				ListViewItem newItem;
 				int x = 0;
 
@@ -393,7 +393,7 @@ namespace Visual_Interpruter
 				rtbOutput.AppendText("  Index   Data\n");
 				// If the file ends before the sentinel, ReadLine returns null. int.Parse then
 				// throws and the catch block runs.
-				while ((str = infile.ReadLine()) !="+999999999")
+				while ((str = reader.ReadLine()) !="+999999999")
 				{
 					if (x<10) blanks = "      ";
 					else if (x<100) blanks = "    ";
@@ -434,7 +434,7 @@ namespace Visual_Interpruter
 				// "002" and "003". A line shorter than 11 characters throws.
 				do
 				{
-					str = infile.ReadLine();
+					str = reader.ReadLine();
 					if (x<10) blanks = "      ";
 					else if (x<100) blanks = "    ";
 					else blanks = "  ";
@@ -457,7 +457,7 @@ namespace Visual_Interpruter
 				rtbOutput.AppendText("\n  --Loading Input--\n");
 				rtbOutput.AppendText("  Index   Data\n");
 				x=0;
-				while ((str = infile.ReadLine()) !="+999999999")
+				while ((str = reader.ReadLine()) !="+999999999")
 				{
 
 					if (x<10) blanks = "      ";
