@@ -273,7 +273,7 @@ namespace Visual_Interpruter
 			MinimizeBox = false;
 			Name = "Form1";
 			Text = "Visual Interpreter";
-			base.Closing += new System.ComponentModel.CancelEventHandler(this.Form1_Cancel);
+			base.Closing += new System.ComponentModel.CancelEventHandler(this.Form1_Closing);
 			base.Load += new System.EventHandler(this.Form1_Load);
 			base.KeyUp += new System.Windows.Forms.KeyEventHandler(this.Form1_KeyUp);
 			base.ResumeLayout(false);
@@ -306,7 +306,7 @@ namespace Visual_Interpruter
 		/// The question asks whether to exit without saving, so "No" means save first and then
 		/// close. "Yes" closes without saving, and "Cancel" keeps the form open.
 		/// </summary>
-		private void Form1_Cancel(object sender, System.ComponentModel.CancelEventArgs e)
+		private void Form1_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			if (!saved)
 			{
