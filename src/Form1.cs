@@ -588,8 +588,6 @@ namespace Visual_Interpruter
 
 			lvProgram.Items[pc].Selected = true;
 			
-			step = true;
-
 			lvProgram.Items[pc].ForeColor = Color.Black;
 			string oper = lvProgram.Items[pc].SubItems[1].Text;
 			switch (oper)
